@@ -901,7 +901,7 @@ public class HomeController : MonoBehaviour
     public GameObject redirectDialog;
     public GameObject redirectUpdateBt;
     public GameObject redirectDesc;
-    const string GET_REDIRECT_URL = "http://bratavan.com:8081/f1carracing/redirect";
+    public string GET_REDIRECT_URL = "http://bratavan.com:8081/f1carracing/redirect";
     string redirectUrl = string.Empty;
 
     void OnRedirectUpdateBtClick()
