@@ -89,7 +89,6 @@ public class GameParams {
 
 	/// <summary>
 	/// Loads saved values over the defaults; a key that was never saved leaves its field as it is.
-	/// fbList is appended to, not replaced, so a second call duplicates entries.
 	/// </summary>
 	public static void GetSaveData() {
 		if (PlayerPrefs.HasKey (SOUND_KEY)) {
@@ -111,7 +110,7 @@ public class GameParams {
 			// An empty saved string still yields one empty entry, and a name holding "|" comes
 			// back split in two.
 			string[] sp = str.Split (new string[] {"|"}, StringSplitOptions.None);
-			fbList.AddRange (sp);
+			fbList = new List<string> (sp);
 		}
 		if (PlayerPrefs.HasKey (EXPIRE_KEY)) {
 			string expireStr = PlayerPrefs.GetString (EXPIRE_KEY);
