@@ -33,7 +33,7 @@ namespace UnityEngine.Advertisements {
 		}
 
 		public static void Show(string placementId, ShowOptions options) {
-			Debug.Show("Advertisement.Show: " + result);
+			Debug.Show("Advertisement.Show(): " + result);
 			options.resultCallback(result);
 		}
 	}
@@ -43,16 +43,16 @@ public static class AdmobUtils {
 	static bool interstitialLoaded = false;
 
 	public static void InitMobileApp() {
-		Debug.Show("AdmobUtils.InitMobileApp");
+		Debug.Show("AdmobUtils.InitMobileApp()");
 	}
 
 	public static void showAdmobBanner() {
-		Debug.Show("AdmobUtils.showAdmobBanner");
+		Debug.Show("AdmobUtils.showAdmobBanner()");
 	}
 
 	public static void loadInterstitial() {
 		interstitialLoaded = true;
-		Debug.Show("AdmobUtils.loadInterstitial");
+		Debug.Show("AdmobUtils.loadInterstitial()");
 	}
 
 	public static bool isInterstitialLoaded() {
@@ -60,7 +60,7 @@ public static class AdmobUtils {
 	}
 
 	public static void showInterstitial() {
-		Debug.Show(interstitialLoaded ? "AdmobUtils.showInterstitial" : "AdmobUtils.showInterstitial: none loaded");
+		Debug.Show(interstitialLoaded ? "AdmobUtils.showInterstitial()" : "AdmobUtils.showInterstitial(): none loaded");
 		interstitialLoaded = false;
 	}
 }

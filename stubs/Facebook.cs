@@ -27,7 +27,7 @@ public static class FB {
 	public static void Init(Action onInit, Action<bool> onHideUnity) {
 		IsInitialized = true;
 		onHide = onHideUnity;
-		Debug.Show("FB.Init");
+		Debug.Show("FB.Init()");
 		onInit();
 	}
 
