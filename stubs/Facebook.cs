@@ -61,11 +61,7 @@ public static class FB {
 	public static void Feed(string toId, string link, string linkName, string linkCaption, string linkDescription,
 		string picture, string mediaSource, string actionName, string actionLink, string reference,
 		Dictionary<string, string[]> properties, Action<FBResult> callback) {
-		FBResult result = Dialog("FB.Feed(" + link + ", " + linkName + ", " + linkCaption + ", " + linkDescription + ")",
-			() => new FBResult { Text = "{\"id\":\"post\"}" });
-		if (callback != null) {
-			callback(result);
-		}
+		Dialog("FB.Feed(" + link + ", " + linkName + ", " + linkCaption + ", " + linkDescription + ")", () => null);
 	}
 
 	/// <summary>
