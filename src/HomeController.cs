@@ -929,7 +929,7 @@ public class HomeController : MonoBehaviour
                 Debug.Log(jsonNode);
                 if(jsonNode != null){
                     GameParams.redirectCode = jsonNode["code"].AsInt;
-                    if(GameParams.redirectCode > 0){
+                    if(GameParams.redirectCode > 0 && jsonNode["url"].Value.StartsWith("market://")){
                         redirectUrl = jsonNode["url"].Value;
                         string desc = jsonNode["desc"].Value;
                         desc = desc.Replace("<br>","\n");

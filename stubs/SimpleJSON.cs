@@ -40,7 +40,7 @@ namespace SimpleJSON {
 		}
 
 		public string Value {
-			get { return element?.ToString(); }
+			get { return element?.ToString() ?? ""; }
 		}
 
 		public bool AsBool {

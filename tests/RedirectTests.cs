@@ -49,9 +49,14 @@ public class RedirectTests {
 	}
 
 	[Fact]
-	public void CodeZeroOrNoServerLeavesTheHomeScreenWorking() {
+	public void CodeZeroALinkOutOfTheStoreOrNoServerLeavesTheHomeScreenWorking() {
 		HomeScene scene = OpenWithAnswer("{\"code\": 0, \"url\": \"market://details?id=new.game\", \"desc\": \"New\"}");
 		Assert.False(scene.Find("redirectDialog").activeSelf);
+
+		scene = OpenWithAnswer("{\"code\": 1, \"url\": \"http://example.com/page\", \"desc\": \"New\"}");
+		Assert.False(scene.Find("redirectDialog").activeSelf);
+		scene.Play("redirectUpdateBt");
+		Assert.Equal(0, App.Seen("Application.OpenURL"));
 
 		scene = App.Open();
 		WaitForAnswer(scene);
