@@ -42,7 +42,7 @@ public class HomeTests {
 		Assert.Equal(0, App.Seen("Application.LoadLevel"));
 		scene.Wait(1);
 		Assert.True(scene.Find("startText").activeSelf);
-		Assert.Equal("Application.LoadLevel(" + GameParams.GAME_SCENE + ")", Debug.seen[Debug.seen.Count - 1]);
+		Assert.Equal(1, App.Seen("Application.LoadLevel(" + GameParams.GAME_SCENE + ")"));
 	}
 
 	[Fact]
