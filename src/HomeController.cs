@@ -3,9 +3,6 @@ using UnityEngine.Advertisements;
 using System.Collections;
 using System.Collections.Generic;
 
-using UnityEngine;
-
-
 public class HomeController : MonoBehaviour
 {
     public GameObject startBt;
