@@ -240,7 +240,7 @@ public class HomeController : MonoBehaviour
                         selectedObj = null;
                     }else if(hit.collider.gameObject == rewardVideoBt && selectedObj == rewardVideoBt){
                         OnRewardVideoBtClick();
-                        selectedObj = null;;
+                        selectedObj = null;
                     }else if(hit.collider.gameObject == rewardCloseBt && selectedObj == rewardCloseBt){
                         OnRewardCloseBtClick();
                         selectedObj = null;
