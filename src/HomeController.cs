@@ -790,8 +790,7 @@ public class HomeController : MonoBehaviour
 
     void InitVideoAds(){
 
-        string gameId = null;
-        gameId = androidGameId;
+        string gameId = androidGameId;
 
         if (string.IsNullOrEmpty(gameId)) {
             Debug.LogError("Failed to initialize Unity Ads. Game ID is null or empty.");
