@@ -41,7 +41,7 @@ public class GameParams {
 	/// Mini-map step per unit of S: the marker covers 7.78 units (from -3.78 to 4) over 1300, about
 	/// 0.006 each.
 	/// </summary>
-	public static float MINI_DELTA = (4f + 3.78f) / S_TO_PASS;
+	public static float MINI_DELTA = (4f - MINI_CAR_START_Y) / S_TO_PASS;
 	public static float MAP_MIN_Y = -5.6f;
 
 	public static int COINS_PER_FRIEND = 2;
